@@ -1,13 +1,12 @@
 // The host's part: builds a scene through the engine stand-in, adds ProjectUV and drives it as the
 // editor, play mode and the user would.
-using System;
 using System.Linq;
 using UnityEngine;
 
 static class Program
 {
 	static void Print(string what, Mesh mesh) =>
-		Console.WriteLine(what + ": " + string.Join(" ", mesh.uv.Select(uv => $"({uv.x:0.###}, {uv.y:0.###})")));
+		Debug.Log(what + ": " + string.Join(" ", mesh.uv.Select(uv => $"({uv.x:0.###}, {uv.y:0.###})")));
 
 	static void Main()
 	{
@@ -48,6 +47,6 @@ static class Program
 		projectUV.watermark = true;
 		Engine.Frame();
 		foreach (var draw in GUI.drawn)
-			Console.WriteLine($"watermark: {draw.screen} texture {draw.texture.width}x{draw.texture.height} texCoords {draw.texCoords} {draw.color}");
+			Debug.Log($"watermark: {draw.screen} texture {draw.texture.width}x{draw.texture.height} texCoords {draw.texCoords} {draw.color}");
 	}
 }
