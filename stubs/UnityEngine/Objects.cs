@@ -51,15 +51,14 @@ namespace UnityEngine
 
 	public class GameObject : Object
 	{
-		public string name;
 		public int layer;
 		public bool isStatic;
 		public readonly Transform transform;
 		internal readonly List<Component> components = new List<Component>();
 
+		// The name is not kept: nothing reads it.
 		public GameObject(string name)
 		{
-			this.name = name;
 			transform = AddComponent<Transform>();
 			Engine.scene.Add(this);
 		}
