@@ -165,9 +165,9 @@ public class ProjectUV : MonoBehaviour
 					mesh = mf.mesh;
 				
 				try{
-					// Each mesh overwrites the bounds, so without an exception only the last
-					// mesh's local bounds are kept.
-					bound = mesh.bounds;
+					// Each mesh's bounds are encapsulated in the target object's space.
+					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.max)));
+					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.min)));
 				}catch(Exception)
 				{
 					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.max)));
@@ -241,6 +241,8 @@ public class ProjectUV : MonoBehaviour
 			}
 		}
 
+		// Update needs the camera before any projection, for realtime enabled in play mode.
+		cam = camera_projection==null ? Camera.main : camera_projection;
 		initialized = true;
 
 	}
@@ -298,7 +300,10 @@ public class ProjectUV : MonoBehaviour
 
 	public void instantiateMeshesAction()
 	{
+		// RestoreUVs clears realtime, so the flag is kept and set back before re-projecting.
+		bool wasRealtime = realtime;
 		if(backup) RestoreUVs();
+		_realtime = wasRealtime;
 		if(realtime) Project();
 	}
 
@@ -617,7 +622,7 @@ public class ProjectUV : MonoBehaviour
 		{
 			if(ratio_watermark < gameViewRatio)
 			{
-				tileU = tile/ratio_watermark;  
+				tileU = tile;
 				tileV = tile;
 				wRatio = ratio_watermark*gameViewSize.y;
 				hRatio = gameViewSize.y;
@@ -625,7 +630,7 @@ public class ProjectUV : MonoBehaviour
 			if(ratio_watermark > gameViewRatio)
 			{
 				tileU = tile;
-				tileV = tile/ratio_watermark;
+				tileV = tile;
 				wRatio = gameViewSize.x;
 				hRatio = gameViewSize.x / ratio_watermark;
 			}else

@@ -30,6 +30,12 @@ public class ProjectUV_backupDatas : MonoBehaviour {
 			{
 				if(vertices != null)
 				{
+					// Triangles are replaced by a minimal array first, so that existing indices never
+					// point past the new vertex count.
+					if(Application.isEditor)
+						MF.sharedMesh.triangles = new int[3];
+					else
+						MF.mesh.triangles = new int[3];
 					if(Application.isEditor)
 						MF.sharedMesh.vertices = vertices;
 					else

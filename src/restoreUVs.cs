@@ -68,8 +68,8 @@ public class restoreUVs : MonoBehaviour {
 		foreach(MeshFilter m in mf)
 		{
 			backup_datas = m.gameObject.GetComponent<ProjectUV_backupDatas>();
-			// Stops at the first filter without backup data, so later filters are not restored.
-			if(backup_datas==null)break;
+			// A filter without backup data is skipped; later filters are still restored.
+			if(backup_datas==null)continue;
 
 			if(Application.isEditor)
 			{

@@ -96,6 +96,21 @@ public class LifecycleTests : SceneTest
 		AssertSameData(before, original);
 		Assert.Null(filter.GetComponent<restoreUVs>());
 		Assert.Null(filter.GetComponent<ProjectUV_backupDatas>());
+
+		// On a root made after the mesh, the backup's own restore runs first, after seam
+		// correction added vertices.
+		GameObject root = new GameObject("Root");
+		filter.transform.parent = root.transform;
+		ProjectUV onRoot = root.AddComponent<ProjectUV>();
+		Engine.Frame();
+		filter.transform.rotation = Quaternion.Euler(0, 90, 0);
+		filter.transform.position = new Vector3(5, 0, 0);
+		onRoot.mapping = ProjectUV.mapping_list.SPHERICAL;
+		onRoot.precise_spherical_projection = true;
+		onRoot.Project();
+		Object.DestroyImmediate(onRoot);
+		Engine.Frame();
+		AssertSameData(before, original);
 	}
 
 	[Fact]
@@ -163,12 +178,16 @@ public class LifecycleTests : SceneTest
 		Engine.Frame();
 		projectUV.preserve_aspect_ratio = true;
 		Engine.Frame();
+		Texture2D square = projectUV.texture;
+		projectUV.texture = new Texture2D(1024, 512);
+		Engine.Frame();
 		projectUV.mapping = ProjectUV.mapping_list.SPHERICAL;
 		Engine.Frame();
 		Assert.Equal(new[]
 		{
-			(new Rect(0, 0, 1920, 1080), (Texture)projectUV.texture, new Rect(0, 0, 2, 2), new Color(1, 1, 1, 0.3f)),
-			(new Rect(420, 0, 1080, 1080), projectUV.texture, new Rect(0, 0, 2, 2), new Color(1, 1, 1, 0.3f)),
+			(new Rect(0, 0, 1920, 1080), (Texture)square, new Rect(0, 0, 2, 2), new Color(1, 1, 1, 0.3f)),
+			(new Rect(420, 0, 1080, 1080), square, new Rect(0, 0, 2, 2), new Color(1, 1, 1, 0.3f)),
+			(new Rect(0, 60, 1920, 960), projectUV.texture, new Rect(0, 0, 2, 2), new Color(1, 1, 1, 0.3f)),
 		}, GUI.drawn);
 	}
 }

@@ -215,7 +215,18 @@ namespace UnityEngine
 		Vector2[] _uv = new Vector2[0];
 		int[] _triangles = new int[0];
 
-		public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
+		// As in the engine, a vertex array smaller than the triangles reference is refused.
+		public Vector3[] vertices
+		{
+			get => (Vector3[])_vertices.Clone();
+			set
+			{
+				if (_triangles.Any(index => index >= value.Length))
+					Debug.LogError("Mesh.vertices is too small: the triangles reference more vertices.");
+				else
+					_vertices = (Vector3[])value.Clone();
+			}
+		}
 		public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = (Vector3[])value.Clone(); }
 		public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])value.Clone(); }
 		public int[] triangles { get => (int[])_triangles.Clone(); set => _triangles = (int[])value.Clone(); }
