@@ -314,14 +314,14 @@ public class ProjectUV : MonoBehaviour
 			Debug.LogError("ProjectUV backup datas have been deleted. You cannot use RestoreUVs method anymore...");
 			return;
 		}
-		restoreUVs rsrcr = this.GetComponent<restoreUVs>();
-		if(rsrcr==null) return;
+		restoreUVs rs = this.GetComponent<restoreUVs>();
+		if(rs==null) return;
 		// The backing field is set directly, bypassing the setter, so no new projection is
 		// triggered while restoring.
 		if(realtime) _realtime = false;
-		rsrcr.Restore();
+		rs.Restore();
 		// The backup is taken again after restoring, so that a later restore still has data.
-		rsrcr.Backup();
+		rs.Backup();
 	}
 
 	/// <summary>
@@ -339,9 +339,9 @@ public class ProjectUV : MonoBehaviour
 
 		ProjectUV_backupDatas[] backup_datas = this.gameObject.GetComponentsInChildren<ProjectUV_backupDatas>();
 		if(backup_datas!=null)
-		foreach(ProjectUV_backupDatas bckpdt in backup_datas)
+		foreach(ProjectUV_backupDatas backup_data in backup_datas)
 		{
-			UnityEngine.Object.DestroyImmediate(bckpdt);
+			UnityEngine.Object.DestroyImmediate(backup_data);
 		}
 	}
 
