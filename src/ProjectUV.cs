@@ -78,7 +78,7 @@ public class ProjectUV : MonoBehaviour
 		{
 			_texture = value;
 			// Width over height, for example 1024 by 512 gives 2; a null texture gives 0.
-			if (_texture) ratio_watermark = ((float)_texture.width * 1f) / ((float)_texture.height * 1f);
+			if (_texture) ratio_watermark = (float)_texture.width / _texture.height;
 			else ratio_watermark = 0f;
 		}
 	}
@@ -503,8 +503,6 @@ public class ProjectUV : MonoBehaviour
 				if(tmpUvs["uv2"].x - tmpUvs["uv1"].x > precision_threshold*tile*scale_ratio.x)
 				{
 					tmpUvs["uv2"] = new Vector2(tmpUvs["uv2"].x-1*tile*scale_ratio.x, tmpUvs["uv2"].y);
-					tmpVertices["v2"] = new Vector3(tmpVertices["v2"].x, tmpVertices["v2"].y, tmpVertices["v2"].z);
-					tmpNorm["n2"] = new Vector3(tmpNorm["n2"].x, tmpNorm["n2"].y, tmpNorm["n2"].z);
 
 					newUVs.Add(tmpUvs["uv2"]);
 					newNormals.Add(tmpNorm["n2"]);
@@ -513,8 +511,6 @@ public class ProjectUV : MonoBehaviour
 				}else if(tmpUvs["uv1"].x - tmpUvs["uv2"].x > precision_threshold*tile*scale_ratio.x)
 				{
 					tmpUvs["uv1"] = new Vector2(tmpUvs["uv1"].x-1*tile*scale_ratio.x, tmpUvs["uv1"].y);
-					tmpVertices["v1"] = new Vector3(tmpVertices["v1"].x, tmpVertices["v1"].y, tmpVertices["v1"].z);
-					tmpNorm["n1"] = new Vector3(tmpNorm["n1"].x, tmpNorm["n1"].y, tmpNorm["n1"].z);
 
 					newUVs.Add(tmpUvs["uv1"]);
 					newNormals.Add(tmpNorm["n1"]);
@@ -525,8 +521,6 @@ public class ProjectUV : MonoBehaviour
 				if(tmpUvs["uv3"].x - tmpUvs["uv2"].x > precision_threshold*tile*scale_ratio.x)				
 				{
 					tmpUvs["uv3"] = new Vector2(tmpUvs["uv3"].x-1*tile*scale_ratio.x, tmpUvs["uv3"].y);
-					tmpVertices["v3"] = new Vector3(tmpVertices["v3"].x, tmpVertices["v3"].y, tmpVertices["v3"].z);
-					tmpNorm["n3"] = new Vector3(tmpNorm["n3"].x, tmpNorm["n3"].y, tmpNorm["n3"].z);
 					
 					newUVs.Add(tmpUvs["uv3"]);
 					newNormals.Add(tmpNorm["n3"]);
@@ -535,8 +529,6 @@ public class ProjectUV : MonoBehaviour
 				}else if(tmpUvs["uv2"].x - tmpUvs["uv3"].x > precision_threshold*tile*scale_ratio.x)
 				{
 					tmpUvs["uv2"] = new Vector2(tmpUvs["uv2"].x-1*tile*scale_ratio.x, tmpUvs["uv2"].y);
-					tmpVertices["v2"] = new Vector3(tmpVertices["v2"].x, tmpVertices["v2"].y, tmpVertices["v2"].z);
-					tmpNorm["n2"] = new Vector3(tmpNorm["n2"].x, tmpNorm["n2"].y, tmpNorm["n2"].z);
 					
 					newUVs.Add(tmpUvs["uv2"]);
 					newNormals.Add(tmpNorm["n2"]);
@@ -547,8 +539,6 @@ public class ProjectUV : MonoBehaviour
 				if(tmpUvs["uv1"].x - tmpUvs["uv3"].x > precision_threshold*tile*scale_ratio.x)
 				{
 					tmpUvs["uv1"] = new Vector2(tmpUvs["uv1"].x-1*tile*scale_ratio.x, tmpUvs["uv1"].y);
-					tmpVertices["v1"] = new Vector3(tmpVertices["v1"].x, tmpVertices["v1"].y, tmpVertices["v1"].z);
-					tmpNorm["n1"] = new Vector3(tmpNorm["n1"].x, tmpNorm["n1"].y, tmpNorm["n1"].z);
 					
 					newUVs.Add(tmpUvs["uv1"]);
 					newNormals.Add(tmpNorm["n1"]);
@@ -557,8 +547,6 @@ public class ProjectUV : MonoBehaviour
 				}else if(tmpUvs["uv3"].x - tmpUvs["uv1"].x > precision_threshold*tile*scale_ratio.x)
 				{
 					tmpUvs["uv3"] = new Vector2(tmpUvs["uv3"].x-1*tile*scale_ratio.x, tmpUvs["uv3"].y);
-					tmpVertices["v3"] = new Vector3(tmpVertices["v3"].x, tmpVertices["v3"].y, tmpVertices["v3"].z);
-					tmpNorm["n3"] = new Vector3(tmpNorm["n3"].x, tmpNorm["n3"].y, tmpNorm["n3"].z);
 					
 					newUVs.Add(tmpUvs["uv3"]);
 					newNormals.Add(tmpNorm["n3"]);
@@ -592,16 +580,13 @@ public class ProjectUV : MonoBehaviour
 		concatNorm.AddRange(mesh.normals);
 		concatNorm.AddRange(newNormals);
 
-		List<int> concatTri = new List<int>();
-		concatTri.AddRange(newTriangles);
-
 		// Clear comes first so that assigning the longer vertex array never conflicts with the old
 		// triangle indices.
 		mesh.Clear();
 		mesh.vertices = concatVert.ToArray();
 		mesh.uv = concatUV.ToArray();
 		mesh.normals = concatNorm.ToArray();	
-		mesh.triangles = concatTri.ToArray();
+		mesh.triangles = newTriangles.ToArray();
 	}
 
 
@@ -611,8 +596,6 @@ public class ProjectUV : MonoBehaviour
 		if(!texture || !watermark || mapping == mapping_list.SPHERICAL)
 			return;
 
-		float tileU = 0;
-		float tileV = 0;
 		float wRatio = 0;
 		float hRatio = 0;
 		
@@ -622,21 +605,15 @@ public class ProjectUV : MonoBehaviour
 		{
 			if(ratio_watermark < gameViewRatio)
 			{
-				tileU = tile;
-				tileV = tile;
 				wRatio = ratio_watermark*gameViewSize.y;
 				hRatio = gameViewSize.y;
 			}else
 			if(ratio_watermark > gameViewRatio)
 			{
-				tileU = tile;
-				tileV = tile;
 				wRatio = gameViewSize.x;
 				hRatio = gameViewSize.x / ratio_watermark;
 			}else
 			{
-				tileU = tile;
-				tileV = tile;
 				wRatio = gameViewSize.x;
 				hRatio = gameViewSize.y;
 			}
@@ -647,7 +624,7 @@ public class ProjectUV : MonoBehaviour
 		texture.wrapMode = TextureWrapMode.Repeat;
 
 		if(preserve_aspect_ratio)
-			GUI.DrawTextureWithTexCoords(new Rect((gameViewSize.x - wRatio)*0.5f, (gameViewSize.y - hRatio)*0.5f, wRatio, hRatio), texture, new Rect(0, 0, tileU, tileV));
+			GUI.DrawTextureWithTexCoords(new Rect((gameViewSize.x - wRatio)*0.5f, (gameViewSize.y - hRatio)*0.5f, wRatio, hRatio), texture, new Rect(0, 0, tile, tile));
 		else
 			GUI.DrawTextureWithTexCoords(new Rect(0, 0, gameViewSize.x, gameViewSize.y), texture, new Rect(0, 0, tile, tile));
 
@@ -663,10 +640,7 @@ public class ProjectUV : MonoBehaviour
 			// reflection, because Screen reports the size of the current view.
 			Type T = Type.GetType("UnityEditor.GameView,UnityEditor");
 			MethodInfo GetSizeOfMainGameView = T.GetMethod("GetSizeOfMainGameView",BindingFlags.NonPublic | BindingFlags.Static);
-			System.Object Res = GetSizeOfMainGameView.Invoke(null,null);
-
-			Vector2 RetVal = new Vector2(((Vector2)Res).x*1f, ((Vector2)Res).y*1f);
-			return RetVal;
+			return (Vector2)GetSizeOfMainGameView.Invoke(null,null);
 		}else
 		{
 			return new Vector2(Screen.width, Screen.height);
