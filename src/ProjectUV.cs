@@ -164,15 +164,9 @@ public class ProjectUV : MonoBehaviour
 				else
 					mesh = mf.mesh;
 				
-				try{
-					// Each mesh's bounds are encapsulated in the target object's space.
-					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.max)));
-					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.min)));
-				}catch(Exception)
-				{
-					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.max)));
-					bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.min)));
-				}
+				// Each mesh's bounds are encapsulated in the target object's space.
+				bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.max)));
+				bound.Encapsulate(value.transform.InverseTransformPoint(mf.gameObject.transform.TransformPoint(mesh.bounds.min)));
 			}
 			bounds = bound;
 			// Twice the bounds diagonal, for example bounds from (0,0,0) to (3,4,0) give a radius
